@@ -1,0 +1,6 @@
+public enum buildingT {
+	RecyclingCenter,
+	Metrosense,
+	Taifun,
+	WasteStation
+}
