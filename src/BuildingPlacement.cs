@@ -47,7 +47,7 @@ public class BuildingPlacement : MonoBehaviour {
 		// Money must exceed the cost; equal money is refused.
 		if (scm.money <= costadd)
 		{
-			mc.ShowAlert("Not Enough Money", 0);
+			StartCoroutine(mc.ShowAlert("Not Enough Money", 0));
 
 			return;
 		}
@@ -91,7 +91,7 @@ public class BuildingPlacement : MonoBehaviour {
 			construction.transform.parent = transform.root;
              construction = null;
 			
-			mc.Alerted("MetroSenseT");
+			mc.Alerted("IxbeLorT");
 			
 			scm.UpdateMoney(-costadd);
 			scm.UpdateInvestments(costadd);
@@ -99,7 +99,7 @@ public class BuildingPlacement : MonoBehaviour {
 			// Metrosense unlocks truck slot 3.
 			mc.garbageTrucks[3].gameObject.SetActive(true);
 			Transform hud = GameObject.Find("Truck HUD").transform;
-			hud.FindChild("4 waste metrosense").gameObject.SetActive(true);
+			hud.FindChild("4 waste ixbelor").gameObject.SetActive(true);
 			hud.FindChild("load4").gameObject.SetActive(true);
 			
 		    AudioManager.PlayAudio(AudioManager.UI_Upgrade);
@@ -117,7 +117,7 @@ public class BuildingPlacement : MonoBehaviour {
 			construction.transform.parent = transform.root;
              construction = null;
 
-			mc.Alerted("MetroTaifunT");
+			mc.Alerted("TelraDexT");
 			
 			scm.UpdateMoney(-costadd);
 			scm.UpdateInvestments(costadd);

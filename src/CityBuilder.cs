@@ -391,7 +391,7 @@ public class CityBuilder : MonoBehaviour {
 			GameObject ws=(GameObject)Instantiate(buildingPlacement, p.position+new Vector3(0, 6, 0), p.rotation);
 			ws.transform.parent=tr.root;
 			BuildingPlacement b=ws.GetComponent<BuildingPlacement>();
-			b.BuildingType=buildingT.WasteStation;
+			b.BuildingType=buildingT.Taifun;
 			b.Building=wasteStation;
 			b.Rot=Quaternion.identity;
 			((Transform)b.transform.GetChild(0)).renderer.material=(Material)Resources.Load("Materials/Upgrade mt");
@@ -460,7 +460,7 @@ public class CityBuilder : MonoBehaviour {
 					nextPurchase++;
 					scoreManager.UpdateNextPurchase(0);
 
-					StartCoroutine(mainControls.ShowAlert("MetroTaifun Announcement", 0));
+					StartCoroutine(mainControls.ShowAlert("TelraDex Announcement", 0));
 				}
 			} else if(city==2&&nextPurchase==0)
 			{
