@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -39,7 +40,14 @@ public class Scene
 				if (!f.IsLiteral && !f.IsInitOnly)
 					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
 			if (t.TypeInitializer != null)
-				t.TypeInitializer.Invoke(null, null);
+			{
+				// Invoke only makes sure the initializer ran once; a call in IL runs it again.
+				DynamicMethod init = new DynamicMethod("init", null, Type.EmptyTypes, t.Module, true);
+				ILGenerator il = init.GetILGenerator();
+				il.Emit(OpCodes.Call, t.TypeInitializer);
+				il.Emit(OpCodes.Ret);
+				init.Invoke(null, null);
+			}
 		}
 		UnityEngine.Random.seed = 7;
 	}
@@ -254,7 +262,9 @@ public class Scene
 		GameObject station = Upgrader("Waste Station Small", "Waste Station", 3, p);
 		GameObject marker = Obj("Waypoint", p);
 		GameObject arrow = Keep(Obj("Arrow", p));
-		Box(arrow, 4, 10, 4, true);
+		// Held above the road (it faces the tilted camera, which tilts its box too), wide enough for a
+		// truck that stops within 6 of its point to reach it.
+		Box(arrow, 10, 10, 4, true).center = new Vector3(0, 7.4f, 0);
 		arrow.AddComponent<TutorialArrow>();
 		GameObject redAlert = Keep(Obj("Recycling Alert", p));
 		Alert al = redAlert.AddComponent<Alert>();
@@ -273,6 +283,7 @@ public class Scene
 			cities[c] = city.gameObject.AddComponent<CitySetup>();
 			cities[c].cityNumber = c + 1;
 			cities[c].garbagePointCount = 2;
+			cities[c].toDisable = new GameObject[0];
 			Transform objects = Obj("Objects", city, cx).transform;
 			GameObject landfill = Obj("Landfill", objects, cx - 100);
 			Box(landfill, 20, 10, 20, true);
@@ -305,7 +316,7 @@ public class Scene
 			cb.checkpointAlert.AddComponent<CheckpointAlert>();
 			cb.checkpointAlert.SetActive(false);
 			GameObject block = Obj("Road Block", city, cx + 40);
-			Box(block, 6, 6, 6, true);
+			Box(block, 6, 12, 6, true); // city cars drive 4.5 high
 			block.AddComponent<RoadBlock>().road = Obj("Blocked Road", city, cx + 40);
 			block.AddComponent<BuildAnimVertex>().animMaterial = new Material("anim");
 			Shown(block, "block");
@@ -385,7 +396,7 @@ public class Scene
 		for (int i = 0; i < 5; i++)
 		{
 			tutorial.tutorialTargets[i] = Obj("Tutorial Target " + i, cities[0].transform, 25 - i * 10, 0, -40).transform;
-			tutorial.triggerTargets[i] = Obj("Trigger Target " + i, cities[0].transform, 25 - i * 10, 0, -40).transform;
+			tutorial.triggerTargets[i] = Obj("Trigger Target " + i, cities[0].transform, 25 - i * 10, 0, -40 - i * 15).transform;
 		}
 
 		// The paper

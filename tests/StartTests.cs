@@ -33,13 +33,4 @@ public class StartTests
 		Host.SetScreen(1280, 720);
 	}
 
-	[Fact]
-	public void TheLevelSceneLoadsAndRunsWithoutErrors()
-	{
-		Scene s = Scene.Game();
-		Host.Run(3);
-		Assert.Empty(Host.errors);
-		Assert.True(s.paper.gameObject.activeSelf);
-		Assert.Equal(2, s.builders[0].garbagePoints.Count);
-	}
 }

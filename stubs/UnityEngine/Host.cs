@@ -36,7 +36,7 @@ namespace UnityEngine
 		internal static int frame;
 		internal static bool loading;
 		internal static string pendingLevel;
-		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
 		internal class InvokeEntry
 		{
@@ -119,6 +119,9 @@ namespace UnityEngine
 			Physics.overlaps.Clear();
 			Application.loadedLevel = 0;
 			Application.loadedLevelName = string.Empty;
+			Application.targetFrameRate = -1;
+			RenderSettings.ambientLight = new Color(0.2f, 0.2f, 0.2f, 1);
+			GUI.skin = null;
 		}
 
 		/// <summary>Runs frames for a span of game time.</summary>
@@ -146,7 +149,7 @@ namespace UnityEngine
 			Resume(c => c.wait is WaitForFixedUpdate);
 			foreach (MonoBehaviour m in Live())
 			{
-				if (m.started || !m.live || m.doomed)
+				if (m.started || !m.live || Doomed(m))
 					continue;
 				m.started = true;
 				Send(m, "Start");
@@ -161,6 +164,17 @@ namespace UnityEngine
 			DestroyQueued();
 			if (pendingLevel != null)
 				LoadPending();
+		}
+
+		// A behaviour that is to go at the end of this frame, itself or with its object or one above it.
+		static bool Doomed(MonoBehaviour m)
+		{
+			if (m.doomed)
+				return true;
+			for (Transform t = m.go.transform; t != null; t = t.parentTr)
+				if (t.go.doomed)
+					return true;
+			return false;
 		}
 
 		static List<MonoBehaviour> Live()
@@ -186,7 +200,7 @@ namespace UnityEngine
 
 		internal static MethodInfo FindMethod(Type type, string name, int args)
 		{
-			string key = type.FullName + ":" + name + ":" + args;
+			(Type, string, int) key = (type, name, args);
 			MethodInfo found;
 			if (methods.TryGetValue(key, out found))
 				return found;
@@ -503,7 +517,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly)
+					if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly)
 						continue;
 					if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
 						continue;

@@ -103,8 +103,7 @@ namespace UnityEngine
 						found.Add(c);
 			}
 			Array result = Array.CreateInstance(type, found.Count);
-			for (int i = 0; i < found.Count; i++)
-				result.SetValue(found[i], i);
+			Array.Copy(found.ToArray(), result, found.Count);
 			return (Object[])result;
 		}
 	}
@@ -450,7 +449,7 @@ namespace UnityEngine
 		public Vector3 position
 		{
 			get { return parentTr == null ? localPosition : parentTr.TransformPoint(localPosition); }
-			set { localPosition = parentTr == null ? value : Divide(Quaternion.Inverse(parentTr.rotation) * (value - parentTr.position), parentTr.lossyScale); }
+			set { localPosition = parentTr == null ? value : parentTr.InverseTransformPoint(value); }
 		}
 
 		public Quaternion rotation
@@ -539,9 +538,19 @@ namespace UnityEngine
 			return new List<Transform>(children).GetEnumerator();
 		}
 
+		// Each level applies its own scale, rotation and position in turn, so a parent's uneven scale
+		// acts on what its rotated children hold.
 		public Vector3 TransformPoint(Vector3 point)
 		{
-			return rotation * Vector3.Scale(lossyScale, point) + position;
+			Vector3 p = localRotation * Vector3.Scale(localScale, point) + localPosition;
+			return parentTr == null ? p : parentTr.TransformPoint(p);
+		}
+
+		internal Vector3 InverseTransformPoint(Vector3 point)
+		{
+			if (parentTr != null)
+				point = parentTr.InverseTransformPoint(point);
+			return Divide(Quaternion.Inverse(localRotation) * (point - localPosition), localScale);
 		}
 
 		public void Translate(Vector3 translation)

@@ -87,15 +87,23 @@ namespace UnityEngine
 
 		internal static void CheckTriggers()
 		{
-			Collider[] all = Object.FindObjectsOfType<Collider>();
+			List<Collider> all = new List<Collider>();
+			List<Bounds> boxes = new List<Bounds>();
+			foreach (Collider c in Object.FindObjectsOfType<Collider>())
+			{
+				if (!c.live)
+					continue;
+				all.Add(c);
+				boxes.Add(c.bounds);
+			}
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			List<(Collider, Collider)> entered = new List<(Collider, Collider)>();
-			for (int i = 0; i < all.Length; i++)
+			for (int i = 0; i < all.Count; i++)
 			{
-				for (int j = i + 1; j < all.Length; j++)
+				for (int j = i + 1; j < all.Count; j++)
 				{
 					Collider a = all[i], b = all[j];
-					if (!(a.isTrigger || b.isTrigger) || !a.live || !b.live || a.gameObject == b.gameObject || !a.bounds.Intersects(b.bounds))
+					if (!(a.isTrigger || b.isTrigger) || a.gameObject == b.gameObject || !boxes[i].Intersects(boxes[j]))
 						continue;
 					now.Add((a, b));
 					if (!overlaps.Contains((a, b)))
