@@ -107,8 +107,7 @@ public class CityTests
 	{
 		Scene s = Open(3);
 		s.builders[2].upgradesAvailable = 2;
-		UpgradeArea a = ((GameObject)Object.Instantiate(s["Waste Station Small"], new Vector3(2000, -16, 10), Quaternion.identity)).GetComponent<UpgradeArea>();
-		Host.Frame();
+		UpgradeArea a = s.builders[2].scaleTaifun.parent.GetComponent<UpgradeArea>();
 		GameObject p0 = Button(s.builders[2].garbagePoints[0]), p1 = Button(s.builders[2].garbagePoints[1]);
 		Assert.Equal("Upgrade 3", p1.tag);
 		int m = s.score.money;
@@ -125,6 +124,40 @@ public class CityTests
 		Assert.False(a.Show);
 		Assert.False(a.transform.FindChild("Upgrade").gameObject.activeSelf);
 		Assert.Equal("Win TelraDex HV", s.ui.alert.texture.name);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void InCityThreeTheExtensionWidensTheStationForTenThousandAtMostTwice()
+	{
+		Scene s = Open(3);
+		CityBuilder b = s.builders[2];
+		GameObject extend = b.scaleTaifunUpgrade;
+		s.score.money = 7000;
+		Host.Run(2);
+		Close(s, "MetroTaifun Extension1");
+		Assert.True(extend.activeSelf);
+		Scene.Tap(Camera.main, extend.transform.position);
+		Host.Run(0.6f);
+		Assert.Equal("Not Enough Money", s.ui.alert.texture.name);
+		Assert.Equal(1.1f, b.scaleTaifun.localScale.x);
+		s.ui.alert.gameObject.SetActive(false);
+		Host.Run(0.6f);
+		s.score.money = 30000;
+		Scene.Tap(Camera.main, extend.transform.position);
+		Host.Run(1.5f);
+		Close(s, "MetroTaifun Extension2");
+		Scene.Tap(Camera.main, extend.transform.position);
+		Host.Run(1.5f);
+		int money = s.score.money;
+		Assert.InRange(money, 10000, 11000);
+		// A third extension is refused.
+		extend.SetActive(true);
+		Scene.Tap(Camera.main, extend.transform.position);
+		Assert.InRange(s.score.money, money, money + 200);
+		Assert.InRange(b.scaleTaifun.localScale.x, 1.1f + 1.05f, 1.1f + 1.1f);
+		Assert.True(b.mtu1.activeSelf && b.mtu2.activeSelf);
+		Assert.Equal(118, b.upgradesAvailable);
 		Assert.Empty(Host.errors);
 	}
 

@@ -338,6 +338,23 @@ public class Scene
 				foreach (string n in new[] { "talo size=1 color=2", "build far", "tree", "Eduskunta", "Cube", "keinu", "Silta" })
 					Spawn(n, city, n == "build far" ? 300 : 20, 0, -20);
 			}
+			if (c == 2)
+			{
+				// City 3's Taifun station, its extension button and the parts each extension adds
+				GameObject taifun = Obj("Taifun Station", city, cx, 0, -20);
+				UpgradeArea area = taifun.AddComponent<UpgradeArea>();
+				area.level = 3;
+				area.range = 60;
+				Obj("Upgrade", taifun.transform).SetActive(false);
+				cb.scaleTaifun = Obj("Scale", taifun.transform, cx, 0, -20).transform;
+				cb.scaleTaifun.localScale = new Vector3(1.1f, 1, 1);
+				cb.scaleTaifunUpgrade = Obj("Extend", city, cx + 10, 1, -10);
+				Box(cb.scaleTaifunUpgrade, 4, 2, 4, false, "Upgrade 3 Extend");
+				cb.mtu1 = Obj("MTU1", taifun.transform);
+				cb.mtu2 = Obj("MTU2", taifun.transform);
+				foreach (GameObject g in new[] { cb.scaleTaifunUpgrade, cb.mtu1, cb.mtu2 })
+					g.SetActive(false);
+			}
 			cities[c].trucks = new GarbageTruckControl[4];
 			string[] kinds = { "Unsorted", "Bio", "Paper", "Ixbelor" };
 			for (int i = 0; i < 4; i++)
