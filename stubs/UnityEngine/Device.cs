@@ -20,11 +20,6 @@ namespace UnityEngine
 		{
 			get { return (float)(Host.now - Host.levelStart); }
 		}
-
-		public static int frameCount
-		{
-			get { return Host.frame; }
-		}
 	}
 
 	public static class Screen
@@ -388,14 +383,6 @@ namespace UnityEngine
 					open.Remove(kb);
 				}
 			}
-		}
-	}
-
-	public static class Debug
-	{
-		public static void Log(object message)
-		{
-			Console.WriteLine(message);
 		}
 	}
 }

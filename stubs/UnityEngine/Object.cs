@@ -480,11 +480,6 @@ namespace UnityEngine
 			get { return rotation * Vector3.up; }
 		}
 
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-		}
-
 		public Transform parent
 		{
 			get { return parentTr; }
@@ -528,18 +523,13 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Transform Find(string name)
-		{
-			return FindChild(name);
-		}
-
+		// Each level applies its own scale, rotation and position in turn, so a parent's uneven scale
+		// acts on what its rotated children hold.
 		public IEnumerator GetEnumerator()
 		{
 			return new List<Transform>(children).GetEnumerator();
 		}
 
-		// Each level applies its own scale, rotation and position in turn, so a parent's uneven scale
-		// acts on what its rotated children hold.
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			Vector3 p = localRotation * Vector3.Scale(localScale, point) + localPosition;
