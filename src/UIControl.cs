@@ -110,19 +110,23 @@ public class UIControl : MonoBehaviour {
 		}
 		for (int i = 0; i < truckButtons.Length; i++) {
 			if (Tapped(truckButtons[i])) {
+				Block();
 				ToggleTruck(i);
 				return;
 			}
 		}
 		if (Tapped(flipButton)) {
+			Block();
 			StartCoroutine(cameraControl.FlipCamera());
 			return;
 		}
 		if (Tapped(musicButton)) {
+			Block();
 			FindObjectOfType<AudioManager>().PauseMusic();
 			return;
 		}
 		if (Tapped(pauseButton)) {
+			Block();
 			PauseManager.PauseMode = !PauseManager.PauseMode;
 		}
 	}

@@ -65,6 +65,16 @@ public class HudTests
 	public void TruckAndScreenButtons()
 	{
 		Scene s = Expert();
+		s.trucks[1].gameObject.SetActive(true);
+		Host.Frame();
+		Vector3 start = s.trucks[1].transform.position;
+		Scene.Tap(s.ui.truckButtons[1]);
+		Assert.Equal(1, MainControls.SelectedTruck);
+		Host.Run(1);
+		Assert.Equal(start, s.trucks[1].transform.position);
+		Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name == "Waypoint(Clone)" && !System.Array.Exists(s.cities, c => c.trucks[0].landfill.position == t.position));
+		Assert.Equal(0, s.trucks[1].GetComponent<LineRenderer>().positionCount);
+		Scene.Tap(s.ui.truckButtons[0]);
 		Scene.Tap(s.ui.pauseButton);
 		Assert.True(PauseManager.PauseMode);
 		Assert.True(PauseManager.paused);
@@ -86,9 +96,11 @@ public class HudTests
 		Assert.False(PauseManager.PauseMode);
 		Assert.False(PauseManager.paused);
 		Transform cam = s.cameraControl.transform;
+		start = s.trucks[0].transform.position;
 		Scene.Tap(s.ui.flipButton);
 		Assert.True(s.cameraControl.flip);
 		Host.Run(1.1f);
+		Assert.Equal(start, s.trucks[0].transform.position);
 		Assert.Equal(new Vector3(0, 75, 0), cam.localPosition);
 		Assert.Equal(90, cam.localEulerAngles.x, 2);
 		Scene.Tap(s.ui.flipButton);
