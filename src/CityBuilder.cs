@@ -299,6 +299,7 @@ public class CityBuilder : MonoBehaviour {
 			Destroy(rc2.transform.FindChild("Upgrade").gameObject);
 			Destroy(rc2.collider);
 			Destroy(rc2.GetComponent<UpgradeArea>());
+			rc2.tag="Untagged";
 			rc2=null;
 			Resources.UnloadAsset(rc2);
 		}

@@ -8,6 +8,7 @@ public class GrowthTests
 	static Scene City(float population = 100)
 	{
 		Scene s = Scene.Game();
+		Host.Run(0.6f);
 		ScoreManager.city = 1;
 		s.builders[0].population = population;
 		s.cities[0].Setup();
@@ -180,9 +181,13 @@ public class GrowthTests
 		P(s, 0).Unsorted = 15;
 		s.paper.gameObject.SetActive(true);
 		s.cities[0].Disable(true);
+		foreach (CitySetup c in s.cities)
+			c.SetEnabled();
 		ScoreManager.city = 1;
 		s.cities[0].Setup();
 		s.paper.gameObject.SetActive(false);
+		Assert.Empty(Host.errors);
+		Assert.True(Built(s, "Recycling Center")[0].GetComponent<UpgradeArea>().Show);
 		Assert.Equal(100, cb.population);
 		Assert.Equal(1, cb.cityUpgradeLevel);
 		Assert.Equal(0, s.score.score);
@@ -196,6 +201,8 @@ public class GrowthTests
 		GameObject oldPoint = cb.garbagePoints[0];
 		s.paper.gameObject.SetActive(true);
 		s.cities[0].Disable(true);
+		foreach (CitySetup c in s.cities)
+			c.SetEnabled();
 		ScoreManager.city = 1;
 		s.cities[0].Setup();
 		s.paper.gameObject.SetActive(false);
@@ -206,11 +213,12 @@ public class GrowthTests
 		Assert.False(s.main.Setup[0]);
 		Host.Run(2);
 		Assert.False(oldPoint);
-		Assert.Null(GameObject.FindGameObjectWithTag("Recycling Center"));
+		Assert.Empty(Built(s, "Recycling Center"));
+		Assert.True(s.cities[1].transform.FindChild("Recycling Center(Clone)") && s.cities[2].transform.FindChild("Recycling Center(Clone)"));
 		Assert.Equal(2, cb.garbagePoints.Count);
 		Assert.Equal(0, P(s, 0).UpgradeLevel);
 		Assert.Equal(new Vector3(-100, 0, 0), s.trucks[0].transform.position);
-		Assert.False(s.trucks[1].gameObject.activeSelf);
+		Assert.False(s.trucks[1].gameObject.activeSelf || s.trucks[2].gameObject.activeSelf);
 		Assert.False(s.cities[0].finished);
 		s.score.score = 999999;
 		Object.FindObjectOfType<HallOfFame>().Completed();
