@@ -4,7 +4,7 @@ using Xunit;
 
 public class GrowthTests
 {
-	/// <summary>Opens city 1 as NewsPaper does (Setup, Disable for the others, bounds), then the paper closes.</summary>
+	/// <summary>After 0.6 s of the paper (cities 2 and 3 place their background recycling centres), opens city 1 as NewsPaper does (Setup, Disable for the others, bounds), then the paper closes.</summary>
 	static Scene City(float population = 100)
 	{
 		Scene s = Scene.Game();
