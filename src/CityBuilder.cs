@@ -681,6 +681,7 @@ public class CityBuilder : MonoBehaviour {
 	public void TickCheckCblock()
 	{
 		x=(population+25)*0.6f;
+		int built=buildingArray.Count;
 		int carCount=(int)population/140;
 		if(carCount>cars)
 		{
@@ -808,14 +809,14 @@ public class CityBuilder : MonoBehaviour {
 		for(int i=0; i<buildingArray.Count; i++)
 		{
 			// Everything is switched off first and then switched back on if it lies inside the
-			// radius. Every building inside therefore adds its capacity again on each call, so
-			// capacity grows with repeated calls.
+			// radius. Only a building that was off, or was built in this call, adds its capacity.
+			bool counted=i<built&&buildingArray[i].activeSelf;
 			buildingArray[i].SetActive(false);
 			if(Mathf.Abs((buildingArray[i].transform.position-tr.position).sqrMagnitude)<x*x)
 			{
 				buildingArray[i].SetActive(true);
 				BuildCost bc=buildingArray[i].GetComponent<BuildCost>();
-				if(bc)
+				if(bc&&!counted)
 				{
 					capacity+=bc.capacity;
 					bc=null;
@@ -1065,11 +1066,14 @@ public class CityBuilder : MonoBehaviour {
 				}
 			}
 			
-			// Checkpoint 2 needs an object tagged "Waste Station" in the scene, or this call
-			// fails. Checkpoint 3 likewise needs one tagged "Metrosense".
-			GameObject.FindGameObjectWithTag("Waste Station").GetComponent<UpgradeArea>().ToggleRange(true);
+			GameObject station=GameObject.FindGameObjectWithTag("Waste Station");
+			if(station)
+			{
+				station.GetComponent<UpgradeArea>().ToggleRange(true);
+			}
 		}else if(checkPoint==3)
 		{
+			// Checkpoint 3 needs an object tagged "Metrosense" in the scene.
 			GameObject.FindGameObjectWithTag("Metrosense").GetComponent<UpgradeArea>().ToggleRange(true);
 		}
 		

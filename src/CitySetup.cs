@@ -287,13 +287,14 @@ public class CitySetup : MonoBehaviour {
 
 	/// <summary>
 	/// With back set, ScoreManager.city is cleared and the object stays active. Otherwise it is
-	/// deactivated 2 s later through SetDisabled. Unlike Setup, toDisable entries are not
-	/// null-checked here.
+	/// deactivated 2 s later through SetDisabled.
 	/// </summary>
 	public void Disable (bool back) {
 
 		for (int i=0; i<toDisable.Length; i++) {
-			toDisable[i].SetActive(false);
+			if (toDisable[i]) {
+				toDisable[i].SetActive(false);
+			}
 		}
 		cityBuilder.CancelInvoke();
 		cityBuilder.ticked = false;

@@ -414,7 +414,7 @@ public class GarbagePoint : MonoBehaviour {
 			transform.FindChild("GarbageHud").FindChild("Upgrade").gameObject.SetActive(false);
 			wasteM[0].SetColor("_Color1", ixbelorColor);
 			wasteM[0].SetColor("_Color2", new Color(ixbelorColor.r*0.4f,ixbelorColor.g*0.4f,ixbelorColor.b*0.4f,0.9f));
-			transform.FindChild("GarbageHud").FindChild("Unsorted").renderer.material.SetTexture(0, texMs);
+			transform.FindChild("GarbageHud").FindChild("Unsorted").renderer.material.SetTexture("_MainTex", texMs);
 			upgradeLevel = level;
 			if(ScoreManager.city == 2){
 				int sPointCheck = 0;

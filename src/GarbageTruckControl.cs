@@ -112,6 +112,7 @@ public class GarbageTruckControl : MonoBehaviour {
 		transform.rotation = startRot;
 		navAgent.enabled = true;
 		navAgent.ResetPath();
+		next = 0;
 		if(truckRoute){
 			truckRoute.ResetRoute();
 		}
@@ -217,7 +218,7 @@ public class GarbageTruckControl : MonoBehaviour {
 			gtFull.SetActive(true);
 			gtFull.transform.position = hit.position;
 		}
-		else if(!(Vector3.Distance(landfill.position, hit.position) < 60) && hit.position.x <= 1000000){
+		else if(!(Vector3.Distance(landfill.position, hit.position) < 60) && hit.position.x <= 1000000 && targetArray.Count < GTs.Length){
 			commanded = true;
 			targetArray.Add(hit.position);
 			GTs[targetArray.Count-1].position = hit.position;

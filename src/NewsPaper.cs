@@ -285,9 +285,8 @@ private bool first = true;
 			GameObject.Find("Alert").SetActive(false);
 		if(GameObject.Find("Alert Red"))
 			GameObject.Find("Alert Red").SetActive(false);
-		// The name "Recycling Alert(Clone" must match the object name exactly.
-		if(GameObject.Find("Recycling Alert(Clone"))
-			GameObject.Find("Recycling Alert(Clone").SetActive(false);
+		if(GameObject.Find("Recycling Alert(Clone)"))
+			GameObject.Find("Recycling Alert(Clone)").SetActive(false);
 		PlayerPrefs.Save();
 	}
 

@@ -70,7 +70,8 @@ public class PauseManager : MonoBehaviour {
 		for(int i = 0 ; i < cars.Length; i++) {
 			NavMeshAgent ag = cars[i].GetComponent<NavMeshAgent>();
 			if(pause &&!newspaper) {
-				ag.Stop();
+				if(ag.enabled)
+					ag.Stop();
 			} else if(ag.enabled) {
 				ag.Resume();
 			}

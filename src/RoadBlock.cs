@@ -25,6 +25,7 @@ public class RoadBlock : MonoBehaviour {
 	}
 
 	void OnDisable() {
+		CancelInvoke("DisableRoad");
 		road.SetActive(true);
 		FindObjectOfType<ScoreManager>().roadBlocked = false;
 	}

@@ -126,7 +126,7 @@ public class ScoreManager : MonoBehaviour
 				anim1.Play("MoveLoanGuiTo");
 				Animator anim2 = moveLoanHud.parent.GetComponent<Animator>();
 				anim2.enabled = true;
-				anim1.StopPlayback();
+				anim2.StopPlayback();
 				anim2.Play("MoveLoanHudTo");
 				Invoke ("DisableAnims", 1);
 			}
@@ -134,7 +134,7 @@ public class ScoreManager : MonoBehaviour
 		else if ((!on && loanGui.activeSelf || loan == 0)) {
 			loanText.transform.parent.gameObject.SetActive(false);
 			loanGui.SetActive(false);
-			loanArrow.SetActive(true);
+			loanArrow.SetActive(false);
 			moveLoanGui.position = Vector3.zero;
 			moveLoanHud.position = Vector3.zero;
 		}

@@ -75,6 +75,9 @@ public class CityTests
 		Assert.False(t.full);
 		Assert.Equal(0, t.GetComponent<LineRenderer>().positionCount);
 		Assert.True(s.score.emissions > 0);
+		// Routes past the truck's 30 markers are passed over.
+		for (int i = 0; i < 31; i++)
+			t.UpdateRoute(new Vector3(-20, 0, 30));
 		Assert.Empty(Host.errors);
 	}
 

@@ -50,7 +50,7 @@ public class GrowthTests
 			Assert.True(Built(s, n).Single().activeSelf);
 		Assert.True(P(s, 0).gameObject.activeSelf);
 		Assert.False(P(s, 1).gameObject.activeSelf);
-		Assert.True(cb.Capacity >= 30);
+		Assert.Equal(50, cb.Capacity);
 		Host.Frame();
 		Assert.Equal(41, cb.population);
 		Assert.Equal(950, s.score.loan);
@@ -163,6 +163,18 @@ public class GrowthTests
 		Assert.Empty(Host.errors);
 	}
 
+	// Back to the paper and into city 1 again, as UIControl.openNewsPaper and NewsPaper do.
+	static void Reopen(Scene s)
+	{
+		s.paper.gameObject.SetActive(true);
+		s.cities[0].Disable(true);
+		foreach (CitySetup c in s.cities)
+			c.SetEnabled();
+		ScoreManager.city = 1;
+		s.cities[0].Setup();
+		s.paper.gameObject.SetActive(false);
+	}
+
 	[Fact]
 	public void ABuildSavesACheckpointTheNextSetupLoadsAndAFinishedCityRestartsCleanly()
 	{
@@ -176,36 +188,29 @@ public class GrowthTests
 		Scene.Tap(Camera.main, GameObject.FindGameObjectWithTag("Building Placement").transform.position);
 		Assert.Equal(1, cb.lastCheckpoint);
 		Assert.True(s.trucks[1].gameObject.activeSelf);
+		int capacity = cb.Capacity;
 		Host.Run(8);
 		cb.population = 250;
 		P(s, 0).Unsorted = 15;
-		s.paper.gameObject.SetActive(true);
-		s.cities[0].Disable(true);
-		foreach (CitySetup c in s.cities)
-			c.SetEnabled();
-		ScoreManager.city = 1;
-		s.cities[0].Setup();
-		s.paper.gameObject.SetActive(false);
+		Reopen(s);
 		Assert.Empty(Host.errors);
 		Assert.True(Built(s, "Recycling Center")[0].GetComponent<UpgradeArea>().Show);
 		Assert.Equal(100, cb.population);
+		Assert.Equal(capacity, cb.Capacity);
 		Assert.Equal(1, cb.cityUpgradeLevel);
 		Assert.Equal(0, s.score.score);
 		Assert.True(P(s, 0).Unsorted < 2);
 		Assert.NotNull(GameObject.FindGameObjectWithTag("Recycling Center"));
+		// Checkpoint 2 with no waste station standing.
+		cb.SaveCheckPoint(2);
+		Reopen(s);
 		Host.Run(1);
 		s.trucks[0].UpdateRoute(new Vector3(0, 0, -30));
 		Host.Run(1);
 		s.main.Alerted("Win TelraDex");
 		Assert.True(PlayerPrefs.GetInt("Best1") > 0);
 		GameObject oldPoint = cb.garbagePoints[0];
-		s.paper.gameObject.SetActive(true);
-		s.cities[0].Disable(true);
-		foreach (CitySetup c in s.cities)
-			c.SetEnabled();
-		ScoreManager.city = 1;
-		s.cities[0].Setup();
-		s.paper.gameObject.SetActive(false);
+		Reopen(s);
 		Assert.Equal(5000, s.score.money);
 		Assert.Equal(0, s.score.score);
 		Assert.Equal(0, cb.lastCheckpoint);
@@ -258,6 +263,12 @@ public class GrowthTests
 		Assert.Equal(stop, s.trucks[0].transform.position);
 		Assert.False(PauseManager.paused);
 		Assert.Equal(score, s.score.score);
+		// Lifted again within half a second, the block leaves its road standing.
+		cb.roadBlock.SetActive(false);
+		cb.roadBlock.SetActive(true);
+		cb.roadBlock.SetActive(false);
+		Host.Run(1);
+		Assert.True(cb.roadBlock.GetComponent<RoadBlock>().road.activeSelf);
 		Assert.Empty(Host.errors);
 	}
 
@@ -306,6 +317,8 @@ public class GrowthTests
 		Assert.Single(s.builders[0].ongoingAlerts);
 		Assert.True(s.ui.alert.gameObject.activeSelf);
 		Assert.Equal("Welcome", s.ui.alert.texture.name);
+		s.paper.gameObject.SetActive(true);
+		Assert.False(s.builders[0].ongoingAlerts[0].activeSelf);
 		Assert.Empty(Host.errors);
 	}
 }

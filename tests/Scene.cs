@@ -238,7 +238,7 @@ public class Scene
 		upgrade.SetActive(false);
 		GameObject building = Keep(Obj("talo", p));
 		building.tag = "Building";
-		building.AddComponent<BuildCost>().capacity = 30;
+		building.AddComponent<BuildCost>().capacity = 50;
 		building.AddComponent<MeshFilter>().sharedMesh = Quad(2);
 		Shown(building, "house");
 		BuildAnimVertex bav = building.AddComponent<BuildAnimVertex>();
