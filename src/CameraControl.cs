@@ -304,7 +304,7 @@ public class CameraControl : MonoBehaviour {
 		
 		if (!flip)
 		{
-			flipRot = Quaternion.Euler(new Vector3(47,0,0));;
+			flipRot = Quaternion.Euler(new Vector3(47,0,0));
 			flipPos.Set(0,54, -257);
 		}
 		else 

@@ -395,7 +395,7 @@ public class CityBuilder : MonoBehaviour {
 			b.BuildingType=buildingT.Taifun;
 			b.Building=wasteStation;
 			b.Rot=Quaternion.identity;
-			((Transform)b.transform.GetChild(0)).renderer.material=(Material)Resources.Load("Materials/Upgrade mt");
+			b.transform.GetChild(0).renderer.material=(Material)Resources.Load("Materials/Upgrade mt");
 			return;
 		}
 	}
@@ -443,7 +443,7 @@ public class CityBuilder : MonoBehaviour {
 					b.BuildingType=buildingT.RecyclingCenter;
 					b.Building=recyclingCenter;
 					b.Rot=Quaternion.identity;
-					((Transform)b.transform.GetChild(0)).renderer.material=(Material)Resources.Load("Materials/Upgrade r");
+					b.transform.GetChild(0).renderer.material=(Material)Resources.Load("Materials/Upgrade r");
 					
 					cameraControl.MoveCamera(rc.transform.position, 8);
 					
@@ -472,7 +472,7 @@ public class CityBuilder : MonoBehaviour {
 				b.BuildingType=buildingT.Metrosense;
 				b.Building=metroSense;
 				b.Rot=Quaternion.identity;
-				((Transform)b.transform.GetChild(0)).renderer.material=(Material)Resources.Load("Materials/Upgrade ms");
+				b.transform.GetChild(0).renderer.material=(Material)Resources.Load("Materials/Upgrade ms");
 				
 				cameraControl.MoveCamera(ms.transform.position, 8);
 				

@@ -467,7 +467,7 @@ public class CitySetup : MonoBehaviour {
 		scoreManager.investments = investments;
 		scoreManager.FindClouds();
 		scoreManager.UpdateMoney(0);
-		scoreManager.peopleStatus.texture = scoreManager.status[0] as Texture;
+		scoreManager.peopleStatus.texture = scoreManager.status[0];
 
 		cityBuilder.Start();
 		finished = false;

@@ -372,7 +372,7 @@ public class MainControls : MonoBehaviour
       difficulty.SetActive(false);
       ScoreManager.difficulty = 1;
       cityBuilders[citym].UpdateDifficulty();
-      cameraControl.MoveCamera(GameObject.Find("Start Position").transform.position, (cameraControl.maxFov - 2));
+      cameraControl.MoveCamera(GameObject.Find("Start Position").transform.position, cameraControl.maxFov - 2);
       PauseManager.tutorial = false;
       PauseManager.paused = false;
       cameraControl.Controllable = true;
@@ -387,7 +387,7 @@ public class MainControls : MonoBehaviour
       difficulty.SetActive(false);
       ScoreManager.difficulty = 2;
       cityBuilders[citym].UpdateDifficulty();
-      cameraControl.MoveCamera(GameObject.Find("Start Position").transform.position, (cameraControl.maxFov - 2));
+      cameraControl.MoveCamera(GameObject.Find("Start Position").transform.position, cameraControl.maxFov - 2);
       PauseManager.tutorial = false;
       PauseManager.paused = false;
       cameraControl.Controllable = true;

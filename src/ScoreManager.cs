@@ -131,7 +131,7 @@ public class ScoreManager : MonoBehaviour
 				Invoke ("DisableAnims", 1);
 			}
 		}
-		else if ((!on && loanGui.activeSelf || loan == 0)) {
+		else if (!on && loanGui.activeSelf || loan == 0) {
 			loanText.transform.parent.gameObject.SetActive(false);
 			loanGui.SetActive(false);
 			loanArrow.SetActive(false);

@@ -100,9 +100,9 @@ public class Tutorial : MonoBehaviour {
 			Vector3 v1 = a.position - calculatePoint.position;
 			Vector3 v2 = b.position - calculatePoint.position;
 			
-			if ((v1).sqrMagnitude > (v2).sqrMagnitude)
+			if (v1.sqrMagnitude > v2.sqrMagnitude)
 				return 1;
-			else if ((v1).sqrMagnitude < (v2).sqrMagnitude)
+			else if (v1.sqrMagnitude < v2.sqrMagnitude)
 				return -1;
 			return 0;
 		});
