@@ -165,14 +165,14 @@ public class CityBuilder : MonoBehaviour {
 		alertRed=FindObjectOfType<UIControl>().alertRed;
 
 		//Building Spawns
-		GameObject[] buildingSpawns1=GameObject.FindGameObjectsWithTag("BuildingSpawn");
+		GameObject[] taggedSpawns=GameObject.FindGameObjectsWithTag("BuildingSpawn");
 		buildingSpawns.Clear();
 		buildingSpawns.TrimExcess();
-		for(int i=0; i<buildingSpawns1.Length; i++)
+		for(int i=0; i<taggedSpawns.Length; i++)
 		{
-			if(buildingSpawns1[i].transform.root.name=="City"+city)
+			if(taggedSpawns[i].transform.root.name=="City"+city)
 			{
-				this.buildingSpawns.Add(buildingSpawns1[i].transform);
+				this.buildingSpawns.Add(taggedSpawns[i].transform);
 			}
 		}
 		builded=new int[buildingSpawns.Count];

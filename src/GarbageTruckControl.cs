@@ -29,7 +29,7 @@ public class GarbageTruckControl : MonoBehaviour {
 	public AudioClip[] loadClips;
 
 	Vector3 startPos;
-	Vector3 startPoso;
+	Vector3 returnPos;
 	Quaternion startRot;
 	GameObject gtFull;
 	bool commanded;
@@ -54,7 +54,7 @@ public class GarbageTruckControl : MonoBehaviour {
 	void Start () {
 		startPos = transform.position;
 		startRot = transform.rotation;
-		startPoso = startPos+landfillOffset;
+		returnPos = startPos+landfillOffset;
 		truckRoute = GetComponent<TruckRoute>();
 		//Instantiates the Waypoint prefap 30 times in the beginning, loads controll onto this class to manage its position.
 		for(int i = 0; i < GTs.Length; i++){
@@ -117,7 +117,7 @@ public class GarbageTruckControl : MonoBehaviour {
 			truckRoute.ResetRoute();
 		}
 		for(int i = 0; i < GTs.Length; i++){
-			GTs[i].position = startPoso;
+			GTs[i].position = returnPos;
 			GTs[i].gameObject.SetActive(false);
 		}
 		navAgent.Stop();
@@ -132,7 +132,7 @@ public class GarbageTruckControl : MonoBehaviour {
 		}
 		for(int i = 0; i < GTs.Length; i ++){
 			if(GTs[i]){
-				GTs[i].position = startPoso;
+				GTs[i].position = returnPos;
 				GTs[i].gameObject.SetActive(false);
 			}
 		}
@@ -159,7 +159,7 @@ public class GarbageTruckControl : MonoBehaviour {
 		}
 		for(int i = 0; i < GTs.Length; i ++){
 			if(GTs[i]){
-				GTs[i].position = startPoso;
+				GTs[i].position = returnPos;
 				GTs[i].gameObject.SetActive(false);
 			}
 		}
@@ -182,7 +182,7 @@ public class GarbageTruckControl : MonoBehaviour {
 						navAgent.SetDestination(targetArray[next]);
 					}
 					// next has just been incremented, so next-1 is the marker that was reached.
-					GTs[next-1].position = startPoso;
+					GTs[next-1].position = returnPos;
 					GTs[next-1].gameObject.SetActive(false);
 				}
 			}
@@ -190,7 +190,7 @@ public class GarbageTruckControl : MonoBehaviour {
 		else {
 			// When the truck is full or has no waypoints left, it heads back to the landfill
 			// point.
-			navAgent.SetDestination(startPoso);
+			navAgent.SetDestination(returnPos);
 		}
 		if(PauseManager.paused || ScoreManager.city != cityBuilder.city){
 			navAgent.Stop();

@@ -624,12 +624,12 @@ public class MainControls : MonoBehaviour
         }
         else if (hitInfo.collider.tag == "Upgrade 2")
         {
-          // Perform TelraDex upgrade
+          // Perform IxbeLor upgrade
           hitInfo.collider.transform.parent.parent.GetComponent<GarbagePoint>().Upgrade(2, false);
         }
         else if (hitInfo.collider.tag == "Upgrade 3")
         {
-          // Perform IxbeLor upgrade
+          // Perform TelraDex upgrade
           hitInfo.collider.transform.parent.parent.GetComponent<GarbagePoint>().Upgrade(3, false);
         }
       }

@@ -32,7 +32,7 @@ public class NpView : MonoBehaviour {
 	private float first;
 	private float second;
 
-	private int i;
+	private int scaleFrames;
 	private Animator hudAnim;
 	private Animator truckHudAnim;
 
@@ -100,7 +100,7 @@ public class NpView : MonoBehaviour {
 		transform.position -= new Vector3(0,0,1);
 		transform.root.GetComponent<NewsPaper>().DisableArrows();
 		tp.GetComponent<SmoothScroll>().enabled = false;
-		i = 0;
+		scaleFrames = 0;
 		locked.SetActive(false);
 		checkPoint.SetActive(false);
 		solved.SetActive(false);
@@ -127,7 +127,7 @@ public class NpView : MonoBehaviour {
 	}
 
 	public void ScaleBack(Transform view) {
-		i = 0;
+		scaleFrames = 0;
 		transform.position += new Vector3(0,0,1);
 		rCam.transform.parent.position = mc.GetComponent<CameraControl>().DummyTransform.position;
 		rCam.transform.parent.rotation = mc.transform.root.rotation;
@@ -187,7 +187,7 @@ public class NpView : MonoBehaviour {
 				mh.enabled = true;
 				mg.enabled = true;
 			}
-			i++;
+			scaleFrames++;
 			if(second <= 0) {
 				Invoke("DisableHudAnim", 2);
 				// Deactivates the whole newspaper root, then unpauses the game.
